@@ -17,7 +17,6 @@ using ESRI.ArcGIS.Catalog;
 using ESRI.ArcGIS.CatalogUI;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.ArcMapUI;
-using ESRI.ArcGIS.Display;
 
 namespace NWISWebExtension
 {
@@ -184,6 +183,7 @@ namespace NWISWebExtension
 					}
 					stepProgSteps.Step();
 					xmldoc.Load(tmpStream);
+					tmpStream.Close();
 					XmlElement root = xmldoc.DocumentElement; 
 					// When a tile has no sites, the service returns a first child named "error"
 					// rather than site elements.
@@ -228,7 +228,7 @@ namespace NWISWebExtension
 				}
 				else
 				{
-					MessageBox.Show("No sitest found.");
+					MessageBox.Show("No sites found.");
 				}
 				progressDialog2.HideDialog();
 				progressDialog2 = null;
@@ -336,11 +336,13 @@ namespace NWISWebExtension
 						break;
 					case "dec_lat_va":
 						fieldname = "DDLat";
-						lat = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
+						if (sitecol.HasChildNodes)
+							lat = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
 						break;
 					case "dec_long_va":
 						fieldname = "DDLong";
-						lon = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
+						if (sitecol.HasChildNodes)
+							lon = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
 						break;
 					case "dec_lat_long_datum_cd":
 						fieldname = "DDDatum";
@@ -557,7 +559,7 @@ namespace NWISWebExtension
 			double stepd = .25;
 			int flrnum = (int)((int)south);
 			double stepn = flrnum + stepd;
-			if (stepn < south)
+			while (stepn < south)
 				stepn = stepn + stepd;
 			outqrys.Add(getWebSite(stepn, south, east, west));
 			stepn = stepn + stepd;

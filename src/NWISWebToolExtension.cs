@@ -93,6 +93,15 @@ namespace NWISWebExtension
             get { return "NWISWebExtension"; }
         }
 
+        public void Startup(ref object initializationData)
+        {
+            m_mxapp = (IApplication)initializationData;
+            openDocumentE = new IDocumentEvents_OpenDocumentEventHandler(OnOpenDocument);
+            newDocumentE = new IDocumentEvents_NewDocumentEventHandler(OnOpenDocument);
+            ((IDocumentEvents_Event)m_mxapp.Document).OpenDocument += openDocumentE;
+            ((IDocumentEvents_Event)m_mxapp.Document).NewDocument += newDocumentE;
+        }
+
         #endregion
 
         private void OnOpenDocument()
