@@ -30,7 +30,7 @@ namespace ESRI.ArcGIS.Geodatabase
 		void set_GridSize(int index, double size);
 	}
 
-	// A shapefile has no spatial index grid, so the grid sizes are not kept.
+	// The shapefile writer takes no spatial index grid, so the grid sizes are not kept.
 	public class GeometryDefClass : IGeometryDefEdit
 	{
 		public esriGeometryType GeometryType_2 { get; set; }
