@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Windows.Forms;	
 using System.Runtime.InteropServices;
@@ -176,14 +177,15 @@ namespace NWISWebExtension
 					System.IO.Stream tmpStream = webClient1.OpenRead((string)sites[i-1]);
 					if (!cancelTracker.Continue())
 					{
+						tmpStream.Close();
 						progressDialog2.HideDialog();
 						progressDialog2 = null;
 						cancelTracker = null;
 						return;
 					}
 					stepProgSteps.Step();
-					xmldoc.Load(tmpStream);
-					tmpStream.Close();
+					using (tmpStream)
+						xmldoc.Load(tmpStream);
 					XmlElement root = xmldoc.DocumentElement; 
 					// When a tile has no sites, the service returns a first child named "error"
 					// rather than site elements.
@@ -257,10 +259,10 @@ namespace NWISWebExtension
 		{
 			string siteUrl;
 			siteUrl = "http://waterdata.usgs.gov/nwis/inventory?" +
-                        "nw_longitude_va=" + west.ToString() +
-                        "&nw_latitude_va=" + north.ToString() +
-                        "&se_longitude_va=" + east.ToString() +
-                        "&se_latitude_va=" + south.ToString() + "&" +
+                        "nw_longitude_va=" + west.ToString(CultureInfo.InvariantCulture) +
+                        "&nw_latitude_va=" + north.ToString(CultureInfo.InvariantCulture) +
+                        "&se_longitude_va=" + east.ToString(CultureInfo.InvariantCulture) +
+                        "&se_latitude_va=" + south.ToString(CultureInfo.InvariantCulture) + "&" +
 						"coordinate_format=decimal_degrees&sort_key=site_no&" +
 						"group_key=NONE&format=sitefile_output&sitefile_output_format=xml" +
 						"&column_name=agency_cd" +
@@ -337,12 +339,12 @@ namespace NWISWebExtension
 					case "dec_lat_va":
 						fieldname = "DDLat";
 						if (sitecol.HasChildNodes)
-							lat = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
+							lat = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value, CultureInfo.InvariantCulture);
 						break;
 					case "dec_long_va":
 						fieldname = "DDLong";
 						if (sitecol.HasChildNodes)
-							lon = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value);
+							lon = System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value, CultureInfo.InvariantCulture);
 						break;
 					case "dec_lat_long_datum_cd":
 						fieldname = "DDDatum";
@@ -402,7 +404,7 @@ namespace NWISWebExtension
 							frow.set_Value(myIndex, System.Convert.ToInt32(sitecol.ChildNodes.Item(0).Value)) ;
 							break;
 						case ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble:
-							frow.set_Value(myIndex, System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value)) ;
+							frow.set_Value(myIndex, System.Convert.ToDouble(sitecol.ChildNodes.Item(0).Value, CultureInfo.InvariantCulture)) ;
 							break;
 						case ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDate:
 							string tmpDate = mkDtString(sitecol.ChildNodes.Item(0).Value);
@@ -530,7 +532,7 @@ namespace NWISWebExtension
 				double stepn = flrnum + stepd;
 				if (stepn < east)
 					stepn = stepn + stepd;
-				outqrys.AddRange(dotile(north, south, east, stepn));
+				outqrys.AddRange(dotile(north, south, east, Math.Min(stepn, west)));
 				stepn = stepn + stepd;
 				while (stepn < west)
 				{
@@ -539,7 +541,8 @@ namespace NWISWebExtension
 				}
 				// The last column always ends exactly at west. The first column always starts at
 				// east.
-				outqrys.AddRange(dotile(north, south, stepn - stepd, west));
+				if (stepn - stepd < west)
+					outqrys.AddRange(dotile(north, south, stepn - stepd, west));
 			}
 			else
 			{
@@ -550,8 +553,8 @@ namespace NWISWebExtension
 		
 		/// <summary>
 		/// Rows are aligned to quarter-degree lines in latitude. With south 35.1 and north 35.6,
-		/// the rows are 35.1–35.25, 35.25–35.5 and 35.5–35.6. Every column yields at least two
-		/// URLs, even when it is very narrow.
+		/// the rows are 35.1–35.25, 35.25–35.5 and 35.5–35.6. A column that lies within one row
+		/// yields one URL.
 		/// </summary>
 		private ArrayList dotile(double north, double south, double east, double west)
 		{
@@ -561,14 +564,15 @@ namespace NWISWebExtension
 			double stepn = flrnum + stepd;
 			while (stepn < south)
 				stepn = stepn + stepd;
-			outqrys.Add(getWebSite(stepn, south, east, west));
+			outqrys.Add(getWebSite(Math.Min(stepn, north), south, east, west));
 			stepn = stepn + stepd;
 			while (stepn < north)
 			{
 				outqrys.Add(getWebSite(stepn, stepn - stepd, east, west));
 				stepn = stepn + stepd;
 			}
-			outqrys.Add(getWebSite(north, stepn - stepd, east, west));
+			if (stepn - stepd < north)
+				outqrys.Add(getWebSite(north, stepn - stepd, east, west));
 			return outqrys;
 		}
 		

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -91,6 +92,34 @@ namespace NWISWebExtension.Tests
 			Click(app, Path.Combine(folder, "sites") + "\n");
 			Assert.Equal(9, service.Queries.Count - asked);
 			Assert.Equal(new[] { "06710407", "06710509", "06710611", "06710713", "395136105041201" }, Sites("sites").Keys.OrderBy(site => site));
+		}
+
+		[Fact]
+		public void TilesEndAtTheEdgesOfTheExtent()
+		{
+			MxApplication narrow = Program.Open(-105.3, 39.3, -105.15, 39.9);
+			Click(narrow, Path.Combine(folder, "narrow") + "\n");
+			Assert.Equal(new[] { "06710305" }, Sites("narrow").Keys);
+			MxApplication flat = Program.Open(-105.95, 39.3, -104.7, 39.4);
+			Click(flat, Path.Combine(folder, "flat") + "\n");
+			Assert.Equal(new[] { "06710203" }, Sites("flat").Keys);
+		}
+
+		[Fact]
+		public void ACommaDecimalCultureAsksForAndPlacesTheSitesAlike()
+		{
+			MxApplication app = Program.Open(-105.3, 39.3, -104.8, 39.7);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Click(app, Path.Combine(folder, "sites") + "\n");
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(new Coordinate(-105.21, 39.41), Sites("sites")["06710305"].Geometry.Coordinate);
 		}
 
 		[Fact]
