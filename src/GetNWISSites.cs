@@ -130,16 +130,15 @@ namespace NWISWebExtension
 			// the web query expects.
 			ISpatialReferenceFactory3  SRFactory = new SpatialReferenceEnvironmentClass();
 			IGeographicCoordinateSystem ptSR = SRFactory.CreateGeographicCoordinateSystem((int)esriSRGeoCSType.esriSRGeoCS_NAD1983);
-			ISpatialReference pSR = ptSR;
 
 			IMxDocument mxDoc = (IMxDocument)m_app.Document;
 			IMap pMap = mxDoc.FocusMap;
 			IPoint projectedPt = mxDoc.ActiveView.Extent.LowerLeft;
-                projectedPt.Project(pSR);
+                projectedPt.Project(ptSR);
 			double south = projectedPt.Y;
 			double west = projectedPt.X;
 			IPoint projectedPt2 = mxDoc.ActiveView.Extent.UpperRight;
-                projectedPt2.Project(pSR);
+                projectedPt2.Project(ptSR);
 			double east = projectedPt2.X;
 			double north = projectedPt2.Y;
             //values are stored on server as West Longitude, so flip the sign.
@@ -225,7 +224,7 @@ namespace NWISWebExtension
                     pFeatLayerHotlinks.HotlinkField = "WebLink";
                     pFeatLayerHotlinks.HotlinkType = ESRI.ArcGIS.Carto.esriHyperlinkType.esriHyperlinkTypeURL;
                     
-					pMap.AddLayer((ILayer)ftlayer);
+					pMap.AddLayer(ftlayer);
 					mxDoc.ActiveView.Refresh();
 				}
 				else
@@ -475,7 +474,7 @@ namespace NWISWebExtension
 		private IFeatureClass mkTempFC()
 		{
 			IScratchWorkspaceFactory2 scrFact = new ScratchWorkspaceFactoryClass();
-			IWorkspace scrWK = (IWorkspace)scrFact.CurrentScratchWorkspace;
+			IWorkspace scrWK = scrFact.CurrentScratchWorkspace;
 			IFeatureWorkspace fWksp = (IFeatureWorkspace)scrWK;
 		
 			IFields fields = mkFields();
@@ -528,7 +527,7 @@ namespace NWISWebExtension
 				double stepd = .5;
 				// The (int) cast truncates toward zero, which equals the floor only for
 				// non-negative values, that is, extents west of the prime meridian.
-				int flrnum = (int)((int)east);
+				int flrnum = (int)east;
 				double stepn = flrnum + stepd;
 				if (stepn < east)
 					stepn = stepn + stepd;
@@ -560,7 +559,7 @@ namespace NWISWebExtension
 		{
 			ArrayList outqrys = new ArrayList();
 			double stepd = .25;
-			int flrnum = (int)((int)south);
+			int flrnum = (int)south;
 			double stepn = flrnum + stepd;
 			while (stepn < south)
 				stepn = stepn + stepd;
@@ -584,8 +583,7 @@ namespace NWISWebExtension
 			IFieldsEdit outFields = new FieldsClass();
 			IFieldEdit oFlds;
 			ISpatialReferenceFactory3  SRFactory = new SpatialReferenceEnvironmentClass();
-			IGeographicCoordinateSystem ptSR = SRFactory.CreateGeographicCoordinateSystem((int)esriSRGeoCSType.esriSRGeoCS_NAD1983);;
-			ISpatialReference pSR = ptSR;
+			IGeographicCoordinateSystem ptSR = SRFactory.CreateGeographicCoordinateSystem((int)esriSRGeoCSType.esriSRGeoCS_NAD1983);
 		
 			IGeometryDefEdit geometryDef;
 
@@ -596,7 +594,7 @@ namespace NWISWebExtension
 			geometryDef.HasM_2 = false;
 			geometryDef.HasZ_2 = false;
 			geometryDef.set_GridSize(0, 1000);
-			geometryDef.SpatialReference_2 = pSR;
+			geometryDef.SpatialReference_2 = ptSR;
 		
 
 			//OID and geometry required for a shapefile
